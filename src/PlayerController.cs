@@ -98,9 +98,8 @@ public class PlayerController : MonoBehaviour {
 
 	void PlayFootSteps(Vector3 motion)
 	{
-		// Steps only play when both x and z are non-zero, so moving exactly along a world axis is
-		// silent.
-		if (motion.x != 0 && motion.z != 0)
+		// Steps play while the player moves along the ground in any direction.
+		if (motion.x != 0 || motion.z != 0)
 		{
 			m_LastFootStep -= Time.deltaTime;
 			if (m_LastFootStep <= 0)
