@@ -136,6 +136,7 @@ public static class Scene {
 		manager.IntroText.enabled = false;
 		manager.CrossHair = Make("CrossHair", null, Vector3.zero).AddComponent<GUITexture>();
 		manager.SlendermanPrefab = slenderman;
+		Engine.Wake();
 	}
 
 	// "SECONDS [Axis=value]... [Button]..." runs frames with the axes held and each button down on the first frame;

@@ -242,7 +242,8 @@ namespace UnityEngine {
 			return all;
 		}
 
-		internal static void Wake()
+		// Awake for every behaviour not yet awoken: on loading a scene, and for what is added to it later.
+		public static void Wake()
 		{
 			foreach (MonoBehaviour behaviour in All<MonoBehaviour>())
 				if (!behaviour.m_Awoken)
