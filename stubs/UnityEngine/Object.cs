@@ -271,12 +271,12 @@ namespace UnityEngine {
 
 			// A trigger hears of a character controller or a body on the first frame that it overlaps.
 			List<Collider> colliders = All<Collider>();
-			foreach (Collider trigger in colliders)
+			foreach (Collider trigger in colliders.FindAll(collider => collider.isTrigger))
 				foreach (Collider other in colliders)
 				{
 					KeyValuePair<Collider, Collider> pair = new KeyValuePair<Collider, Collider>(trigger, other);
 					bool moving = other is CharacterController || other.rigidbody != null;
-					if (!trigger.isTrigger || !moving || trigger == other || !Physics.Overlap(trigger.bounds, other.bounds))
+					if (!moving || trigger == other || !Physics.Overlap(trigger.bounds, other.bounds))
 						m_Touching.Remove(pair);
 					else if (m_Touching.Add(pair))
 						trigger.SendMessage("OnTriggerEnter", other, SendMessageOptions.DontRequireReceiver);
