@@ -173,12 +173,10 @@ public class GameManager : MonoBehaviour {
 			return;
 		// Spawn a slenderman at random position
 		Vector2 spawningPos = Random.insideUnitCircle * SlenderManSpawnRadius;
-		// The Vector2 y is used as world Y, so the figure lands at height -2 on the XY plane with
-		// z = 0.
-		spawningPos.y = -2;
 
 		GameObject slenderman = Instantiate(SlendermanPrefab) as GameObject;
-		slenderman.transform.position = spawningPos;
+		// The circle's y is the map's z; the figure lands at height -2.
+		slenderman.transform.position = new Vector3(spawningPos.x,-2,spawningPos.y);
 		m_Slendermen.Add(slenderman.GetComponent<Slenderman>());
 		m_TimeSinceLastSlender = 10f;
 	}

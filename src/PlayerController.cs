@@ -174,35 +174,33 @@ public class PlayerController : MonoBehaviour {
 			{
 				m_SlenderMen[i].SendMessage("OnInvisible", SendMessageOptions.DontRequireReceiver);
 				
-				// Only clears the stare while no earlier figure in this loop was seen; a later
-				// visible one still counts.
-				if (!didSeeSlenderman)
+				// Clears the stare once a frame, at the last figure, when none was seen.
+				if (!didSeeSlenderman && i == m_SlenderMen.Length - 1)
 					LostSlenderman();
 			}
-			// Same test, but the layer argument is a layer index from NameToLayer passed where a
-			// mask is expected.
+			// Same test, but only the Default layer blocks the four side lines.
 			if (GeometryUtility.TestPlanesAABB(cameraPlanes,m_SlenderMen[i].collider.bounds)
 			    && (!Physics.Linecast(Camera.main.transform.position,m_SlenderMen[i].transform.position,(int)ViewFilter)
 			    || !Physics.Linecast(Camera.main.transform.position,
 			             new Vector3(m_SlenderMen[i].transform.position.x,
 			                   m_SlenderMen[i].transform.position.y - currentSlender.Controller.height / 2,
 			                   m_SlenderMen[i].transform.position.z),
-			              LayerMask.NameToLayer("Default"))
+			              1 << LayerMask.NameToLayer("Default"))
 			    || !Physics.Linecast(Camera.main.transform.position,
 			             new Vector3(m_SlenderMen[i].transform.position.x,
 			                    m_SlenderMen[i].transform.position.y + currentSlender.Controller.height / 2,
 			                    m_SlenderMen[i].transform.position.z),
-			             LayerMask.NameToLayer("Default"))
+			             1 << LayerMask.NameToLayer("Default"))
 			    || !Physics.Linecast(Camera.main.transform.position,
 			             new Vector3(m_SlenderMen[i].transform.position.x - currentSlender.Controller.radius,
 			                    m_SlenderMen[i].transform.position.y,
 			                    m_SlenderMen[i].transform.position.z),
-			              LayerMask.NameToLayer("Default"))
+			              1 << LayerMask.NameToLayer("Default"))
 			    || !Physics.Linecast(Camera.main.transform.position,
 			             new Vector3(m_SlenderMen[i].transform.position.x + currentSlender.Controller.radius,
 			                    m_SlenderMen[i].transform.position.y,
 			                    m_SlenderMen[i].transform.position.z),
-			             LayerMask.NameToLayer("Default"))))
+			             1 << LayerMask.NameToLayer("Default"))))
 			{
 				// InFront drives the figure's wall passing and its teleport timer.
 				m_SlenderMen[i].SendMessage("InFront",true, SendMessageOptions.DontRequireReceiver);

@@ -67,10 +67,9 @@ public class Slenderman : MonoBehaviour {
 	{
 		// Spawn a slenderman at random position
 		Vector2 spawningPos = Random.insideUnitCircle * GameManager.Instance.SlenderManSpawnRadius;
-		// As in spawning, Vector2 y becomes world Y, placing it at height -2 with z = 0.
-		spawningPos.y = -2;
 
-		transform.position = spawningPos;
+		// As in spawning, the circle's y is the map's z, at height -2.
+		transform.position = new Vector3(spawningPos.x,-2,spawningPos.y);
 		m_TimeInFront = 0;
 	}
 

@@ -24,6 +24,9 @@ public class JobTests {
 	{
 		Scene.Build();
 		Run("25.1");
+		// The first figure lands at random: out of sight and reach, its stare fades.
+		PlaceFigure(-100);
+		Run("0.2");
 	}
 
 	// Ahead of the player when the distance is positive, behind it when negative.
@@ -143,16 +146,17 @@ public class JobTests {
 	public void FiguresAppearOneEveryTenSecondsUpToTheCapThatKillsRaise()
 	{
 		Begin();
-		Vector3 spawn = Figure().transform.position;
-		Assert.True(spawn.x * spawn.x + spawn.z * spawn.z <= 100 * 100);
 		Run("10");
 		Assert.Single(GameObject.FindGameObjectsWithTag("Slenderman"));
 		PlaceFigure(8);
 		Run("0.1 Fire1");
 		Run("9.8");
 		Assert.Null(Figure());
-		Run("0.2");
-		Assert.Single(GameObject.FindGameObjectsWithTag("Slenderman"));
+		for (int i = 0; i < 10 && Figure() == null; i++)
+			Run("0.02");
+		Vector3 spawn = Figure().transform.position;
+		Assert.True(spawn.x * spawn.x + spawn.z * spawn.z <= 100 * 100 && spawn.z != 0);
+		PlaceFigure(-100);
 		Run("10.5");
 		Assert.Equal(2, GameObject.FindGameObjectsWithTag("Slenderman").Length);
 	}
@@ -196,8 +200,16 @@ public class JobTests {
 		Run("9.9");
 		Assert.NotNull(Player());
 		Assert.Equal(-14, Figure().transform.position.z, 1);
+		Vector3 before = Figure().transform.position;
 		Run("0.2");
-		Assert.Equal(0, Figure().transform.position.z);
+		Assert.True((Figure().transform.position - before).magnitude > 1 && Figure().transform.position.z != 0);
+		PlaceFigure(-30);
+		Run("0.1");
+		BoxCollider rock = new GameObject("Rock").AddComponent<BoxCollider>();
+		rock.size = new Vector3(4, 8, 1);
+		rock.transform.position = Player().transform.position + Player().transform.forward * 5;
+		PlaceFigure(10);
+		Assert.DoesNotContain("In Front : True", Run("0.1"));
 	}
 
 	[Fact]
