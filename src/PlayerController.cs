@@ -63,7 +63,7 @@ public class PlayerController : MonoBehaviour {
 		motion += transform.forward * Input.GetAxis("Vertical") * MoveSpeed;
 		motion += transform.right * Input.GetAxis("Horizontal") * MoveSpeed;
 
-		// Gravit√©
+		// Gravité
 		if (m_Controller.isGrounded)
 		{
 			m_Gravity.y = 0;
