@@ -34,7 +34,7 @@ public class AmmosSpawner : MonoBehaviour {
 		// Visible only when inside the frustum and the linecast hits nothing in ViewFilter; an
 		// occluded spot may still spawn.
 		if (GeometryUtility.TestPlanesAABB(cameraPlanes,collider.bounds)
-		    && !Physics.Linecast(Camera.main.transform.position,transform.position,(int)ViewFilter))
+		    && !Physics.Linecast(Camera.main.transform.position,transform.position,ViewFilter))
 			return false;
 
 		AmmosInstance = Instantiate(AmmosPrefab) as GameObject;

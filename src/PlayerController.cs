@@ -143,27 +143,27 @@ public class PlayerController : MonoBehaviour {
 			Slenderman currentSlender = m_SlenderMen[i].GetComponent<Slenderman>();
 
 			if (GeometryUtility.TestPlanesAABB(cameraPlanes,m_SlenderMen[i].collider.bounds)
-			    && (!Physics.Linecast(Camera.main.transform.position,m_SlenderMen[i].transform.position,(int)ViewFilter)
+			    && (!Physics.Linecast(Camera.main.transform.position,m_SlenderMen[i].transform.position,ViewFilter)
 			        || !Physics.Linecast(Camera.main.transform.position,
 			                             new Vector3(m_SlenderMen[i].transform.position.x,
 			            					   m_SlenderMen[i].transform.position.y - currentSlender.Controller.height / 2,
 			                           	       m_SlenderMen[i].transform.position.z),
-			            		 		 (int)ViewFilter)
+			            		 		 ViewFilter)
 			        || !Physics.Linecast(Camera.main.transform.position,
 			            				 new Vector3(m_SlenderMen[i].transform.position.x,
 			                           		       m_SlenderMen[i].transform.position.y + currentSlender.Controller.height / 2,
 			                           	           m_SlenderMen[i].transform.position.z),
-			            		 		 (int)ViewFilter)
+			            		 		 ViewFilter)
 			     		|| !Physics.Linecast(Camera.main.transform.position,
 			            				     new Vector3(m_SlenderMen[i].transform.position.x - currentSlender.Controller.radius,
 			                           		       	   m_SlenderMen[i].transform.position.y,
 			                           	           	   m_SlenderMen[i].transform.position.z),
-			            		 		 	 (int)ViewFilter)
+			            		 		 	 ViewFilter)
 			        || !Physics.Linecast(Camera.main.transform.position,
 			            				new Vector3(m_SlenderMen[i].transform.position.x + currentSlender.Controller.radius,
 			                           	      	 	m_SlenderMen[i].transform.position.y,
 			                           	         	m_SlenderMen[i].transform.position.z),
-			            		 		(int)ViewFilter)))
+			            		 		ViewFilter)))
 			{
 				m_SlenderMen[i].SendMessage("OnVisible", SendMessageOptions.DontRequireReceiver);
 				m_CurrentSlenderMan = m_SlenderMen[i];
@@ -180,7 +180,7 @@ public class PlayerController : MonoBehaviour {
 			}
 			// Same test, but only the Default layer blocks the four side lines.
 			if (GeometryUtility.TestPlanesAABB(cameraPlanes,m_SlenderMen[i].collider.bounds)
-			    && (!Physics.Linecast(Camera.main.transform.position,m_SlenderMen[i].transform.position,(int)ViewFilter)
+			    && (!Physics.Linecast(Camera.main.transform.position,m_SlenderMen[i].transform.position,ViewFilter)
 			    || !Physics.Linecast(Camera.main.transform.position,
 			             new Vector3(m_SlenderMen[i].transform.position.x,
 			                   m_SlenderMen[i].transform.position.y - currentSlender.Controller.height / 2,
