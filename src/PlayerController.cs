@@ -271,8 +271,8 @@ public class PlayerController : MonoBehaviour {
 		{
 			m_FearSource.Stop();
 		}
-		// Death threshold is a literal 3, not SlenderTime; the current figure must be set here.
-		if (m_SlenderInSight >= 3)
+		// Death comes once the stare reaches SlenderTime; the current figure must be set here.
+		if (m_SlenderInSight >= SlenderTime)
 		{
 			KillPlayer(m_CurrentSlenderMan.GetComponent<Slenderman>());
 		}
