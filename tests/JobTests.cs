@@ -154,6 +154,7 @@ public class JobTests {
 		Assert.Null(Figure());
 		for (int i = 0; i < 10 && Figure() == null; i++)
 			Run("0.02");
+		Assert.Single(GameObject.FindGameObjectsWithTag("Slenderman"));
 		Vector3 spawn = Figure().transform.position;
 		Assert.True(spawn.x * spawn.x + spawn.z * spawn.z <= 100 * 100 && spawn.z != 0);
 		PlaceFigure(-100);
